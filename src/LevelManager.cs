@@ -59,6 +59,7 @@ public class LevelManager : MonoBehaviour
     {
         if (levelCompleted) return;
         levelCompleted = true;
+        if (spawner != null) spawner.StopSpawning();
         
         // Fixed reward: 10 enemies give 10 * 2 + 10 = 30 coins.
         int reward = enemiesToComplete * 2 + 10;

@@ -59,6 +59,8 @@ public class Shooter : MonoBehaviour
 
     void TryShoot()
     {
+        // Input callbacks fire whatever the component, so a disabled Shooter ignores them.
+        if (!enabled) return;
         if (isReloading) return;
         // Firing with an empty magazine starts a reload instead of a shot.
         if (currentAmmo <= 0) { TryReload(); return; }
@@ -111,6 +113,7 @@ public class Shooter : MonoBehaviour
 
     void TryReload()
     {
+        if (!enabled) return;
         if (isReloading) return;
         // A reload starts only when the magazine is not full and reserve ammo remains.
         if (currentAmmo == magazineSize) return;
