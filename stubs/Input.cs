@@ -18,11 +18,9 @@ namespace UnityEngine.InputSystem
 
         public InputAction(string name = null, string binding = null)
         {
-            this.name = name;
             this.binding = binding;
         }
 
-        public string name { get; }
         public bool enabled { get; private set; }
         public event Action<CallbackContext> performed;
 
