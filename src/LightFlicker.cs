@@ -32,6 +32,7 @@ public class LightFlicker : MonoBehaviour
             return;
         }
         
+        targetLight.enabled = false;
         StartCoroutine(FlickerRoutine());
     }
     

@@ -30,8 +30,8 @@ public class MenuGunShoot : MonoBehaviour
             float waitTime = Random.Range(minInterval, maxInterval);
             // With the extra 0.2 s below, shots come 1.7 to 4.2 s apart with defaults.
             yield return new WaitForSeconds(waitTime);
-            // A disabled component's coroutine goes on, so the loop ends itself once turned off.
-            if (!enabled) yield break;
+            // A disabled component's coroutine goes on, so the loop skips its shots while turned off.
+            if (!enabled) continue;
 
             if (gunAnimator != null)
             {

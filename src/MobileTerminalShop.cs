@@ -159,7 +159,8 @@ public class MobileTerminalShop : MonoBehaviour
     }
 
     /// <summary>
-    /// Missing keys read as 0, so a first run starts with no coins and every upgrade at level 0.
+    /// Missing keys read as 0, so a first run starts with no coins and every upgrade at level 0, and
+    /// prices at the inspector values.
     /// </summary>
     void LoadData()
     {
@@ -167,6 +168,9 @@ public class MobileTerminalShop : MonoBehaviour
         damageLevel = PlayerPrefs.GetInt("DamageLevel", 0);
         magazineLevel = PlayerPrefs.GetInt("MagazineLevel", 0);
         healthLevel = PlayerPrefs.GetInt("HealthLevel", 0);
+        damagePrice = PlayerPrefs.GetInt("DamagePrice", damagePrice);
+        magazinePrice = PlayerPrefs.GetInt("MagazinePrice", magazinePrice);
+        healthPrice = PlayerPrefs.GetInt("HealthPrice", healthPrice);
     }
 
     void SaveData()
@@ -175,6 +179,9 @@ public class MobileTerminalShop : MonoBehaviour
         PlayerPrefs.SetInt("DamageLevel", damageLevel);
         PlayerPrefs.SetInt("MagazineLevel", magazineLevel);
         PlayerPrefs.SetInt("HealthLevel", healthLevel);
+        PlayerPrefs.SetInt("DamagePrice", damagePrice);
+        PlayerPrefs.SetInt("MagazinePrice", magazinePrice);
+        PlayerPrefs.SetInt("HealthPrice", healthPrice);
         PlayerPrefs.Save();
     }
 

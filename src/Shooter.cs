@@ -44,6 +44,7 @@ public class Shooter : MonoBehaviour
         // 6 + 10 = 16 rounds.
         magazineSize += magazineBonus * 2;
         totalAmmo += magazineBonus * 2;
+        currentAmmo = magazineSize;
         UpdateAmmoUI();
 
         shootAction = new InputAction("Shoot", binding: "<Mouse>/leftButton");

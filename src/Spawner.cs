@@ -57,7 +57,7 @@ public class Spawner : MonoBehaviour
         isSpawning = true;
         for (int i = 0; i < count; i++)
         {
-            if (levelCompleted) break;
+            if (levelCompleted || enemiesAlive >= maxEnemiesOnLevel) break;
             SpawnEnemy();
             yield return new WaitForSeconds(timeBetweenSpawns);
         }

@@ -44,11 +44,11 @@ static class Game
     public static Enemy3D EnemyPrefab => Get<Spawner>("Spawner").enemyPrefab.GetComponent<Enemy3D>();
 
     /// <summary>
-    /// Reloads the empty magazine, then fires the given shots straight ahead.
+    /// Lets the wave come on for 1.6 s, then fires the given shots straight ahead.
     /// </summary>
-    public static void ReloadAndShoot(int shots)
+    public static void WaitAndShoot(int shots)
     {
-        Do("press <Mouse>/leftButton", "wait 1.6");
+        Do("wait 1.6");
         for (int i = 0; i < shots; i++) Do("press <Mouse>/leftButton");
     }
 }

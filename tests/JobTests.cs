@@ -68,19 +68,18 @@ public class JobTests
     public void ShootingReloadsKillsAndTheViewSways()
     {
         Game.Start("Level1");
-        Assert.Equal("0 / 12", Game.Text("Canvas/AmmoText"));
-        Game.Do("press <Mouse>/leftButton", "wait 1.6");
-        Assert.Equal("6 / 6", Game.Text("Canvas/AmmoText"));
+        Game.EnemyPrefab.dropChance = 0f;
+        Assert.Equal("6 / 12", Game.Text("Canvas/AmmoText"));
 
         Game.Do("press <Mouse>/leftButton");
-        Assert.Equal("5 / 6", Game.Text("Canvas/AmmoText"));
+        Assert.Equal("5 / 12", Game.Text("Canvas/AmmoText"));
         Assert.True(Game.Get<Light>("Main Camera/Weapon/MuzzleFlash").enabled);
         Game.Do("press <Mouse>/leftButton");
         Assert.Equal("Убито: 1", Game.Text("Canvas/KillText"));
         Assert.True(Game.Pref("Coins") > 0);
 
         Game.Do("press <Keyboard>/r", "wait 1.6");
-        Assert.StartsWith("6 / ", Game.Text("Canvas/AmmoText"));
+        Assert.Equal("6 / 10", Game.Text("Canvas/AmmoText"));
 
         Game.Do("look 60 0");
         Assert.True(Game.Find("Main Camera").transform.forward.x > 0.1f);
@@ -95,10 +94,10 @@ public class JobTests
         Game.Do("wait 1");
         Assert.Equal(3, Game.Enemies);
 
-        Game.ReloadAndShoot(2);
+        Game.WaitAndShoot(2);
         Assert.Equal(2, Game.Enemies);
         Assert.Matches(@"^\+[23] патрона$", Game.Text("Canvas/FloatingText(Clone)"));
-        Assert.Matches(@"^4 / [89]$", Game.Text("Canvas/AmmoText"));
+        Assert.Matches(@"^4 / 1[45]$", Game.Text("Canvas/AmmoText"));
         Assert.True(Game.Pref("Coins") > 0);
 
         Game.Do("wait 4");
@@ -116,7 +115,8 @@ public class JobTests
         Assert.Equal(0f, Time.timeScale);
 
         Game.Do("press <Mouse>/leftButton", "press <Keyboard>/r", "look 100 0");
-        Assert.Equal(0, Game.Get<Animator>("Main Camera/Weapon").TriggerCount("Reload"));
+        Animator weapon = Game.Get<Animator>("Main Camera/Weapon");
+        Assert.Equal(0, weapon.TriggerCount("Fire") + weapon.TriggerCount("Reload"));
         Assert.Equal(0f, Game.Find("Main Camera").transform.forward.x);
 
         Game.Do("click Canvas/DeathScreen/Shop");
@@ -131,7 +131,7 @@ public class JobTests
         Game.Get<LevelManager>("LevelManager").enemiesToComplete = 3;
         Game.Get<Spawner>("Spawner").spawnInterval = 0.5f;
         Game.EnemyPrefab.dropChance = 0f;
-        Game.ReloadAndShoot(6);
+        Game.WaitAndShoot(6);
         Assert.Equal("Убито: 3", Game.Text("Canvas/KillText"));
 
         int alive = Game.Enemies;
@@ -178,8 +178,11 @@ public class JobTests
 
         Game.Do("click Canvas/Continue");
         Assert.Equal("Level2", Game.Scene);
-        Game.ReloadAndShoot(1);
+        Game.WaitAndShoot(1);
         Assert.Equal("Убито: 1", Game.Text("Canvas/KillText"));
+
+        Game.Do("wait 8", "click Canvas/DeathScreen/Shop", "press <Mouse>/leftButton", "wait 0.1");
+        Assert.Contains("[УРОН        УР.1   18]", Game.Text("Canvas/TerminalText"));
     }
 
     [Fact]

@@ -13,22 +13,22 @@ public class RuleTests
         Game.Start("Level1", ("MagazineBonus", 1));
         Game.EnemyPrefab.dropChance = 0f;
         Animator weapon = Game.Get<Animator>("Main Camera/Weapon");
-        Assert.Equal("0 / 14", Game.Text("Canvas/AmmoText"));
+        Assert.Equal("8 / 14", Game.Text("Canvas/AmmoText"));
 
-        Game.Do("press <Mouse>/leftButton", "press <Mouse>/leftButton", "press <Keyboard>/r");
+        Game.Do("press <Keyboard>/r", "press <Mouse>/leftButton", "press <Keyboard>/r");
+        Game.Do("press <Mouse>/leftButton", "press <Keyboard>/r");
         Assert.Equal(1, weapon.TriggerCount("Reload"));
         Game.Do("wait 1.6");
-        Assert.Equal(0, weapon.TriggerCount("Fire"));
-        Assert.Equal("8 / 6", Game.Text("Canvas/AmmoText"));
+        Assert.Equal(1, weapon.TriggerCount("Fire"));
+        Assert.Equal("8 / 13", Game.Text("Canvas/AmmoText"));
 
-        Game.Do("press <Keyboard>/r");
-        Assert.Equal(1, weapon.TriggerCount("Reload"));
-        for (int i = 0; i < 8; i++) Game.Do("press <Mouse>/leftButton");
+        for (int i = 0; i < 5; i++) Game.Do("press <Mouse>/leftButton");
+        Game.Get<Shooter>("Main Camera").totalAmmo = 3;
         Game.Do("press <Keyboard>/r", "wait 1.6");
         Assert.Equal("6 / 0", Game.Text("Canvas/AmmoText"));
 
         for (int i = 0; i < 6; i++) Game.Do("press <Mouse>/leftButton");
-        Game.Do("press <Keyboard>/r");
+        Game.Do("press <Mouse>/leftButton", "press <Keyboard>/r");
         Assert.Equal(2, weapon.TriggerCount("Reload"));
     }
 
@@ -44,7 +44,7 @@ public class RuleTests
         Enemy3D enemy = Game.EnemyPrefab;
         enemy.dropChance = 1f;
         enemy.minAmmoDrop = enemy.maxAmmoDrop = amount;
-        Game.ReloadAndShoot(1);
+        Game.WaitAndShoot(1);
         Assert.Equal(text, Game.Text("Canvas/FloatingText(Clone)"));
     }
 
@@ -92,7 +92,7 @@ public class RuleTests
         Game.Start("Level1");
         Game.Get<Spawner>("Spawner").enemiesToKillForSpawn = 10;
         Game.EnemyPrefab.dropChance = 0f;
-        Game.ReloadAndShoot(6);
+        Game.WaitAndShoot(6);
         Assert.Equal(1, Game.Enemies);
         Game.Do("wait 1");
         Assert.Equal(3, Game.Enemies);
