@@ -68,7 +68,7 @@ public class JobTests
     public void ShootingReloadsKillsAndTheViewSways()
     {
         Game.Start("Level1");
-        Game.EnemyPrefab.dropChance = 0f;
+        UnityEngine.Object.FindObjectOfType<Enemy3D>().dropChance = 0f;
         Assert.Equal("6 / 12", Game.Text("Canvas/AmmoText"));
 
         Game.Do("press <Mouse>/leftButton");
