@@ -38,7 +38,6 @@ public class Shooter : MonoBehaviour
 
     void Start()
     {
-        int damageBonus = PlayerPrefs.GetInt("DamageBonus", 0);
         int magazineBonus = PlayerPrefs.GetInt("MagazineBonus", 0);
         // Each magazine level adds 2 to both the magazine size and the reserve, e.g. level 5 gives
         // 6 + 10 = 16 rounds.
