@@ -44,7 +44,6 @@ public class PlayerHealth : MonoBehaviour
 
         if (currentHealth <= 0)
         {
-           
             Die();
         }
 
@@ -101,8 +100,7 @@ public class PlayerHealth : MonoBehaviour
         // Freezes time-based gameplay. timeScale persists across scene loads, so every exit below
         // resets it to 1 first.
         Time.timeScale = 0f;
-   
-}
+    }
 
     // Переход в магазин
     public void GoToShop()
