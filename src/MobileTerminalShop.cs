@@ -271,8 +271,7 @@ public class MobileTerminalShop : MonoBehaviour
         StopAllCoroutines();
         // The message goes under a freshly built screen with no cursor; ClearMessageAfterDelay
         // brings the cursor view back.
-        string current = BuildTerminalText();
-        terminalText.text = current + "\n\n" + message;
+        terminalText.text = BuildTerminalText() + "\n\n" + message;
         StartCoroutine(ClearMessageAfterDelay());
     }
 
