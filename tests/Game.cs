@@ -41,7 +41,16 @@ static class Game
 
     public static int Enemies => SceneManager.GetActiveScene().GetRootGameObjects().Count(go => go.GetComponent<Enemy3D>() != null);
 
-    public static Enemy3D EnemyPrefab => Get<Spawner>("Spawner").enemyPrefab.GetComponent<Enemy3D>();
+    /// <summary>
+    /// Changes the enemy prefab and the enemies already spawned from it alike, as the first one
+    /// spawns in Spawner.Start.
+    /// </summary>
+    public static void SetEnemies(Action<Enemy3D> set)
+    {
+        set(Get<Spawner>("Spawner").enemyPrefab.GetComponent<Enemy3D>());
+        foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+            if (root.GetComponent<Enemy3D>() != null) set(root.GetComponent<Enemy3D>());
+    }
 
     /// <summary>
     /// Lets the wave come on for 1.6 s, then fires the given shots straight ahead.

@@ -68,7 +68,7 @@ public class JobTests
     public void ShootingReloadsKillsAndTheViewSways()
     {
         Game.Start("Level1");
-        UnityEngine.Object.FindObjectOfType<Enemy3D>().dropChance = 0f;
+        Game.SetEnemies(enemy => enemy.dropChance = 0f);
         Assert.Equal("6 / 12", Game.Text("Canvas/AmmoText"));
 
         Game.Do("press <Mouse>/leftButton");
@@ -90,7 +90,7 @@ public class JobTests
     public void EnemiesComeInAWaveDieFromShotsDropAndHitThePlayer()
     {
         Game.Start("Level1");
-        Game.EnemyPrefab.dropChance = 1f;
+        Game.SetEnemies(enemy => enemy.dropChance = 1f);
         Game.Do("wait 1");
         Assert.Equal(3, Game.Enemies);
 
@@ -130,7 +130,7 @@ public class JobTests
         Game.Start("Level1");
         Game.Get<LevelManager>("LevelManager").enemiesToComplete = 3;
         Game.Get<Spawner>("Spawner").spawnInterval = 0.5f;
-        Game.EnemyPrefab.dropChance = 0f;
+        Game.SetEnemies(enemy => enemy.dropChance = 0f);
         Game.WaitAndShoot(6);
         Assert.Equal("Убито: 3", Game.Text("Canvas/KillText"));
 

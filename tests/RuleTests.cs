@@ -11,7 +11,7 @@ public class RuleTests
     public void ShooterReloadsOnlyWhatTheReserveHoldsAndNeverMidReloadOrWhenFull()
     {
         Game.Start("Level1", ("MagazineBonus", 1));
-        Game.EnemyPrefab.dropChance = 0f;
+        Game.SetEnemies(enemy => enemy.dropChance = 0f);
         Animator weapon = Game.Get<Animator>("Main Camera/Weapon");
         Assert.Equal("8 / 14", Game.Text("Canvas/AmmoText"));
 
@@ -41,9 +41,11 @@ public class RuleTests
     public void DroppedAmmoIsNamedInRussianPlural(int amount, string text)
     {
         Game.Start("Level1", ("DamageBonus", 1));
-        Enemy3D enemy = Game.EnemyPrefab;
-        enemy.dropChance = 1f;
-        enemy.minAmmoDrop = enemy.maxAmmoDrop = amount;
+        Game.SetEnemies(enemy =>
+        {
+            enemy.dropChance = 1f;
+            enemy.minAmmoDrop = enemy.maxAmmoDrop = amount;
+        });
         Game.WaitAndShoot(1);
         Assert.Equal(text, Game.Text("Canvas/FloatingText(Clone)"));
     }
@@ -91,7 +93,7 @@ public class RuleTests
 
         Game.Start("Level1");
         Game.Get<Spawner>("Spawner").enemiesToKillForSpawn = 10;
-        Game.EnemyPrefab.dropChance = 0f;
+        Game.SetEnemies(enemy => enemy.dropChance = 0f);
         Game.WaitAndShoot(6);
         Assert.Equal(1, Game.Enemies);
         Game.Do("wait 1");
